@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace Tiled2Unity
+{
+    public class TileObject : TmxObject
+    {
+        /// <summary>
+        /// Flip flags are stored as read from the map, before any transforms.
+        /// </summary>
+        [Header("Tmx Tile Object Properties (Raw Data)")]
+        public bool TmxFlippingHorizontal;
+        public bool TmxFlippingVertical;
+
+        [Header("Tile Object Properties")]
+        [Tooltip("Imported Tile Width (after scaling and transforms applied)")]
+        public float TileWidth;        
+        [Tooltip("Imported Tile Height (after scaling and transforms applied)")]
+        public float TileHeight;
+    }
+
+}

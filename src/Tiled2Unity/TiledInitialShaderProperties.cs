@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace Tiled2Unity
+{
+    public class TiledInitialShaderProperties : MonoBehaviour
+    {
+        [Range(0.0f, 1.0f)]
+        public float InitialOpacity = 1.0f;
+
+        void Awake()
+        {
+            var meshRenderer = this.gameObject.GetComponent<MeshRenderer>();
+
+            // Full opacity is skipped. Otherwise the colour is white with alpha InitialOpacity,
+            // applied only if the material has _Color.
+            if(InitialOpacity != 1.0f && meshRenderer.material.HasProperty("_Color"))
+            {
+                meshRenderer.material.SetColor("_Color", new Color(1.0f, 1.0f, 1.0f, this.InitialOpacity));
+            }
+        }
+    }
+}

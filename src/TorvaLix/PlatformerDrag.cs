@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TorvaLix
+{
+    /// <summary>
+    /// Has no members, so adding it changes nothing.
+    /// </summary>
+    public class PlatformerDrag : MonoBehaviour
+    {
+    }
+}
