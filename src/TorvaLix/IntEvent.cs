@@ -1,0 +1,9 @@
+using UnityEngine.Events;
+
+namespace TorvaLix
+{
+    [System.Serializable]
+    public class IntEvent : UnityEvent<int>
+    {
+    }
+}
