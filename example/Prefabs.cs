@@ -28,6 +28,7 @@ public static class Prefabs
         Resources.Register("Effects/SmallParticles", () => Particles(0.3f, 0.4f));
         Resources.Register("Effects/BigPoof", () => Particles(0.5f, 1f));
 
+        Resources.Register("Characters/Crow", () => Crow());
         Resources.Register("TorvaLix/SceneTransitioner", () => new GameObject("SceneTransitioner").AddComponent<SceneTransitioner>().gameObject);
         Resources.Register("TorvaLix/ScreenFader", () => Overlay<ScreenFader>(new Color(0, 0, 0, 0)));
         Resources.Register("TorvaLix/ScreenFlash", () => Overlay<ScreenFlash>(Color.white));
@@ -43,6 +44,14 @@ public static class Prefabs
         var box = Parts.AddBox(go, 20, 20);
         box.offset = new Vector2(0, 12.5f);
         go.AddComponent<Item>().Id = id;
+        return go;
+    }
+
+    static GameObject Crow()
+    {
+        var go = new GameObject("Crow");
+        Parts.AddSprite(go, "Characters/Crow");
+        go.AddComponent<Animator>();
         return go;
     }
 

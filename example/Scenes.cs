@@ -12,6 +12,15 @@ public static class Scenes
     public const string kBootScene = "BootScene";
     public static readonly string[] kLevels = { "Level1-1", "Level1-3", "Level1-4", "Level1-5" };
 
+    /// <summary>
+    /// The crows' requests: the potions the cauldron makes.
+    /// </summary>
+    public static readonly Item.IdType[] kRequests =
+    {
+        Item.IdType.MushroomPotion, Item.IdType.BatWingPotion, Item.IdType.Demon, Item.IdType.PotionSparklyMushroom,
+        Item.IdType.PotionSparklyBatwing, Item.IdType.MushroomFlower, Item.IdType.BatFlower,
+    };
+
     public static void Register()
     {
         SceneManager.Register(kBootScene, () => new GameObject("StartController").AddComponent<StartController>());
@@ -78,6 +87,7 @@ public static class Scenes
     {
         Transform hud = new GameObject("HUD").transform;
         var controller = new GameObject("GameController").AddComponent<GameController>();
+        Parts.Set(controller.gameObject.AddComponent<BirdSpawner>(), "_requestTypes", kRequests);
         Parts.Set(controller, "_potionCounter", Parts.AddText(hud, "PotionCounter", 20, 220));
         Parts.Set(controller, "_timeRadial", Parts.AddImage(hud, "TimeRadial", 960, 220, "UI/TimeRadial"));
         Parts.Set(controller, "_timerText", Parts.AddText(hud, "TimerText", 500, 160));

@@ -31,6 +31,7 @@ public class ShelveStation : Station
             // follow the player.
             player.HeldItem.Owner = null;
             StoredItem = player.HeldItem;
+            StoredItem.Shelved = true;
             StoredItem.transform.parent = null;
 
             LeanTween.move(player.HeldItem.gameObject, this.transform.position, kTweenDuration);

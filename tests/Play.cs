@@ -1,0 +1,66 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Starts the example's scenes behind the copy-protection check and drives them through input.
+/// </summary>
+static class Play
+{
+    /// <summary>
+    /// A level in the mode the menu would set, with the tutorial page dismissed.
+    /// </summary>
+    public static void Level(bool coop = true)
+    {
+        Host.Register();
+        Settings.CoopEnabled = coop;
+        Settings.MinigamesEnabled = coop;
+        Host.Start(Scenes.kLevels[0]);
+        Host.RunLine("p0interact");
+        Host.RunLine("");
+    }
+
+    public static T Find<T>() where T : Object
+    {
+        return Object.FindObjectsOfType<T>().First();
+    }
+
+    public static Player Player(int number)
+    {
+        return Object.FindObjectsOfType<Player>().First(p => p.PlayerNumber == number);
+    }
+
+    /// <summary>
+    /// Puts the player on the floor under the target.
+    /// </summary>
+    public static Player At(int number, Component target)
+    {
+        Player player = Player(number);
+        player.transform.position = target.transform.position;
+        return player;
+    }
+
+    /// <summary>
+    /// Presses interact for a frame, then lets the pickup run.
+    /// </summary>
+    public static void Interact(int number = 0)
+    {
+        Host.RunLine($"p{number}interact");
+        Host.RunLine("x10");
+    }
+
+    /// <summary>
+    /// Walks the player to the station and takes what it hands out.
+    /// </summary>
+    public static Item Take(Station station, int number = 0)
+    {
+        At(number, station);
+        Interact(number);
+        return Player(number).HeldItem;
+    }
+
+    public static string[] Icons()
+    {
+        return Object.FindObjectsOfType<Image>().Where(i => i.enabled && i.sprite != null).Select(i => i.sprite.name).ToArray();
+    }
+}
