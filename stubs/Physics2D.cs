@@ -57,7 +57,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public float distance;
-        public Vector2 point;
         public Collider2D collider;
 
         public Transform transform => collider.transform;
@@ -81,7 +80,7 @@ namespace UnityEngine
                 float exit = float.PositiveInfinity;
                 if (Slab(origin.x, dir.x, box.min.x, box.max.x, ref enter, ref exit) &&
                     Slab(origin.y, dir.y, box.min.y, box.max.y, ref enter, ref exit) && enter <= distance)
-                    hits.Add(new RaycastHit2D { distance = enter, point = origin + dir * enter, collider = collider });
+                    hits.Add(new RaycastHit2D { distance = enter, collider = collider });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

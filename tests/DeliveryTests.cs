@@ -18,10 +18,8 @@ public class DeliveryTests
         string icon = Play.Find<RequestUi>().GetComponentsInChildren<Image>()[0].sprite.name;
         Item.IdType request = Scenes.kRequests.Single(id => Item.kItemImagePaths[id] == icon);
 
-        Player player = Play.At(0, delivery);
-        Item potion = Object.Instantiate(Resources.Load<GameObject>("Items/" + request)).GetComponent<Item>();
-        player.PickUp(potion);
-        Host.RunLine("x10");
+        Player player = Play.Hold(request, delivery);
+        Item potion = player.HeldItem;
         Play.Interact();
 
         Assert.Null(player.HeldItem);

@@ -4,13 +4,6 @@ using Xunit;
 
 public class MovementTests
 {
-    static Item Drop(Item.IdType id, float x, float y = 0)
-    {
-        Item item = Object.Instantiate(Resources.Load<GameObject>("Items/" + id)).GetComponent<Item>();
-        item.transform.position = new Vector3(x, y, 0);
-        return item;
-    }
-
     static FlanStation Dispenser(string prefabPath)
     {
         return Object.FindObjectsOfType<FlanStation>().Single(s => s.kPrefabPath == prefabPath);
@@ -61,7 +54,7 @@ public class MovementTests
     {
         Play.Level();
         Player player = Play.Player(0);
-        Item flan = Drop(Item.IdType.Flan, 812.5f);
+        Item flan = Play.Drop(Item.IdType.Flan, 812.5f);
         Play.Interact();
         Assert.Same(flan, player.HeldItem);
 
@@ -83,7 +76,7 @@ public class MovementTests
         Play.Level();
         Player player = Play.Player(0);
         Item flan = Play.Take(Dispenser("Items/Flan"));
-        Item seed = Drop(Item.IdType.Seed, 837.5f);
+        Item seed = Play.Drop(Item.IdType.Seed, 837.5f);
         player.transform.position = new Vector3(833, 0, 0);
         Play.Interact();
 
@@ -97,7 +90,7 @@ public class MovementTests
     {
         Play.Level();
         var station = Dispenser("Items/Flan");
-        Item loose = Drop(Item.IdType.BatWing, 40);
+        Item loose = Play.Drop(Item.IdType.BatWing, 40);
         Play.At(0, station);
         Host.RunLine("x2");
         Material material = station.GetComponent<SpriteRenderer>().material;
@@ -149,8 +142,8 @@ public class MovementTests
     {
         Play.Level();
         Play.Player(1).transform.position = new Vector3(812.5f, 0, 0);
-        Item far = Drop(Item.IdType.Flan, 800);
-        Item near = Drop(Item.IdType.Seed, 815);
+        Item far = Play.Drop(Item.IdType.Flan, 800);
+        Item near = Play.Drop(Item.IdType.Seed, 815);
         Host.RunLine("p0interact");
         Host.RunLine("p1interact");
         Host.RunLine("x10");

@@ -41,6 +41,27 @@ static class Play
     }
 
     /// <summary>
+    /// A new loose item lying at (x, y).
+    /// </summary>
+    public static Item Drop(Item.IdType id, float x, float y = 0)
+    {
+        Item item = Object.Instantiate(Resources.Load<GameObject>("Items/" + id)).GetComponent<Item>();
+        item.transform.position = new Vector3(x, y, 0);
+        return item;
+    }
+
+    /// <summary>
+    /// Puts the player at the target with a new item in hand.
+    /// </summary>
+    public static Player Hold(Item.IdType id, Component at, int number = 0)
+    {
+        Player player = At(number, at);
+        player.PickUp(Drop(id, at.transform.position.x));
+        Host.RunLine("x10");
+        return player;
+    }
+
+    /// <summary>
     /// Presses interact for a frame, then lets the pickup run.
     /// </summary>
     public static void Interact(int number = 0)

@@ -42,14 +42,6 @@ public class StationTests
         return Arrow(icon == "Icons/LeftHighlighted" ? "Icons/RightHighlighted" : "Icons/LeftHighlighted");
     }
 
-    static Player Hold(Item.IdType id, Component at)
-    {
-        Player player = Play.At(0, at);
-        player.PickUp(Object.Instantiate(Resources.Load<GameObject>("Items/" + id)).GetComponent<Item>());
-        Host.RunLine("x10");
-        return player;
-    }
-
     static string[] CauldronIcons(CauldronStation cauldron)
     {
         return cauldron.GetComponentsInChildren<Image>().Where(i => i.transform.parent == cauldron.transform && i.enabled)
@@ -144,7 +136,7 @@ public class StationTests
     {
         Play.Level(false);
         Station station = Named(name);
-        Player player = held == null ? Play.At(0, station) : Hold(held.Value, station);
+        Player player = held == null ? Play.At(0, station) : Play.Hold(held.Value, station);
         Play.Interact();
         Host.RunLine("x90");
         Assert.Equal(held, player.HeldItem?.Id);
@@ -206,7 +198,7 @@ public class StationTests
         var cauldron = Play.Find<CauldronStation>();
         for (int i = 0; i < 3; i++)
         {
-            Hold(Item.IdType.Mushroom, cauldron);
+            Play.Hold(Item.IdType.Mushroom, cauldron);
             Play.Interact();
         }
         Player player = Play.Player(0);
@@ -231,14 +223,14 @@ public class StationTests
         var cauldron = Play.Find<CauldronStation>();
         foreach (var id in new[] { Item.IdType.Mushroom, Item.IdType.BatWing, Item.IdType.StarFlower })
         {
-            Hold(id, cauldron);
+            Play.Hold(id, cauldron);
             Play.Interact();
         }
         Host.RunLine("x300");
         Assert.Null(Bubble(cauldron));
         Assert.Empty(CauldronIcons(cauldron));
 
-        Player player = Hold(Item.IdType.Mushroom, cauldron);
+        Player player = Play.Hold(Item.IdType.Mushroom, cauldron);
         Play.Interact();
         Assert.Null(player.HeldItem);
         Assert.Equal(new[] { "Icons/Mushroom" }, CauldronIcons(cauldron));
@@ -260,7 +252,7 @@ public class StationTests
         var cauldron = Play.Find<CauldronStation>();
         foreach (string id in mix.Split(' '))
         {
-            Hold(Enum.Parse<Item.IdType>(id), cauldron);
+            Play.Hold(Enum.Parse<Item.IdType>(id), cauldron);
             Play.Interact();
         }
         Host.RunLine("x300");
