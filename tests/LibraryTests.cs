@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using Tiled2Unity;
 using TorvaLix;
@@ -60,22 +59,6 @@ public class LibraryTests
         target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
 
-    static string Capture(Action action)
-    {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
-    }
-
     static GameObject Box(float x, float y, float width, float height)
     {
         var box = new GameObject("Box") { layer = LayerMask.NameToLayer("Ground") };
@@ -104,7 +87,7 @@ public class LibraryTests
     {
         var source = new GameObject("Music").AddComponent<AudioSource>();
         source.clip = Resources.Load<AudioClip>("song");
-        Capture(source.Play);
+        Play.Capture(source.Play);
         return new RhythmSong(source, beatsPerMinute);
     }
 
@@ -442,7 +425,7 @@ public class LibraryTests
     {
         Engine.Reset();
 
-        string output = Capture(() =>
+        string output = Play.Capture(() =>
         {
             new GameObject("Walker").AddComponent<PlatformerHorizontalMovement>();
             Engine.Frame();
@@ -475,7 +458,7 @@ public class LibraryTests
         RegisterScreenFlash();
 
         ScreenFlash flash = null;
-        string output = Capture(() => flash = ScreenFlash.Create(0));
+        string output = Play.Capture(() => flash = ScreenFlash.Create(0));
         Run(0.5f);
 
         Assert.Contains("Invalid duration 0 for ScreenFlash, using 1 instead", output);
@@ -598,7 +581,7 @@ public class LibraryTests
         var import = new GameObject("Map").AddComponent<ImportBehaviour>();
         import.Tiled2UnityXmlPath = "map.xml";
 
-        string output = Capture(() => Run(2 / 60f));
+        string output = Play.Capture(() => Run(2 / 60f));
 
         string error = "Error: ImportBehaviour based on 'map.xml' left in scene after importing. " +
             "Check if import was successful and remove this object from scene Map";

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -157,28 +156,18 @@ public class MenuTests
         Assert.Equal("2", Hud("PotionCounter").text);
         Assert.InRange(radial.fillAmount, 0.016f, 0.018f);
 
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Host.RunLine("x3000");
-            Assert.Equal("0:09", Hud("ClockText").text);
-            Assert.True(timer.enabled);
-            Assert.Equal("9", timer.text);
-            Assert.Equal(2, Regex.Matches(output.ToString(), @"\[audio\] Sfx/timer").Count);
+        string ticks = Play.Capture(() => Host.RunLine("x3000"));
+        Assert.Equal("0:09", Hud("ClockText").text);
+        Assert.True(timer.enabled);
+        Assert.Equal("9", timer.text);
+        Assert.Equal(2, Regex.Matches(ticks, @"\[audio\] Sfx/timer").Count);
 
-            Host.RunLine("x540");
-            Assert.Equal(0, Time.timeScale);
-            Assert.Equal("0:00", Hud("ClockText").text);
-            Assert.False(timer.enabled);
-            Assert.InRange(radial.fillAmount, 0.99f, 1.01f);
-            Assert.Equal(10, Regex.Matches(output.ToString(), @"\[audio\] Sfx/timer").Count);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        ticks += Play.Capture(() => Host.RunLine("x540"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal("0:00", Hud("ClockText").text);
+        Assert.False(timer.enabled);
+        Assert.InRange(radial.fillAmount, 0.99f, 1.01f);
+        Assert.Equal(10, Regex.Matches(ticks, @"\[audio\] Sfx/timer").Count);
 
         Host.RunLine("x100");
         Assert.Equal("Level1-1", Scene());

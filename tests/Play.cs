@@ -1,6 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Starts the example's scenes behind the copy-protection check and drives them through input.
@@ -83,5 +86,24 @@ static class Play
     public static string[] Icons()
     {
         return Object.FindObjectsOfType<Image>().Where(i => i.enabled && i.sprite != null).Select(i => i.sprite.name).ToArray();
+    }
+
+    /// <summary>
+    /// What the action prints to the console.
+    /// </summary>
+    public static string Capture(Action action)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
     }
 }

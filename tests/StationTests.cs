@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -81,18 +80,8 @@ public class StationTests
         Player player = Play.At(0, station);
         Play.Interact();
 
-        var log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            Host.RunLine(WrongArrow(Bubble(station)));
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        Assert.Contains("[audio] Sfx/mistake", log.ToString());
+        string log = Play.Capture(() => Host.RunLine(WrongArrow(Bubble(station))));
+        Assert.Contains("[audio] Sfx/mistake", log);
         Assert.Contains(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name.StartsWith("Effects/MissEffect"));
         Assert.Null(Bubble(station));
         Host.RunLine("x40");
