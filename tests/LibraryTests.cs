@@ -385,7 +385,6 @@ public class LibraryTests
         for (int frame = 0; frame < 100; frame++)
         {
             Engine.Frame();
-            song.CurrentTime();
             if (song.Beat())
                 beats++;
         }

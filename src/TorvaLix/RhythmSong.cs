@@ -108,8 +108,8 @@ namespace TorvaLix
 
         public bool Beat()
         {
-            float beatTimeBefore = TimeToBeat(_previousTime);
             float beatTimeNow = CurrentBeat();
+            float beatTimeBefore = TimeToBeat(_previousTime);
 
             // If currently in a "higher" beat, we're on a beat
             return Mathf.FloorToInt(beatTimeBefore) != Mathf.FloorToInt(beatTimeNow);
