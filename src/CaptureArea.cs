@@ -12,7 +12,7 @@ public class CaptureArea : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         print("OnTriggerCalled");
-        if (other == _fullIndicator)
+        if (other.gameObject == _fullIndicator.gameObject)
         {
             print("~~~~~~~~~~~~Target area");
         }

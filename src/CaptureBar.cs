@@ -35,6 +35,7 @@ public class CaptureBar : MonoBehaviour {
 
     float _capturePercentBegin = 0.50f;
     float _captureEnd = 0.75f;
+    float _captureAreaStartX;
 
     protected virtual void Awake() {
 
@@ -45,6 +46,7 @@ public class CaptureBar : MonoBehaviour {
         _backgroundImage.enabled = false;
         // The width is read once here, and all fill sizes scale against it.
         _width = _backgroundImage.rectTransform.rect.width;
+        _captureAreaStartX = _captureArea.transform.localPosition.x;
         _sliderImage.enabled = false;
     }
 
@@ -118,14 +120,14 @@ public class CaptureBar : MonoBehaviour {
 
     private void setupCaptureArea() {
 
-        // The area width is the capture span times 100, e.g. (0.75 - 0.5) * 100 = 25; the height
-        // is fixed at 20.
-        float percent = (_captureEnd - _capturePercentBegin)*100;
+        // The area width is the capture span times the bar width, e.g. (0.75 - 0.5) * 100 = 25;
+        // the height is fixed at 20.
+        float percent = (_captureEnd - _capturePercentBegin)*_width;
         _captureArea.rectTransform.sizeDelta = new Vector2(percent, 20);
 
-        // This moves the area right from its current position by the start fraction of the bar
+        // This moves the area right from its position at Start by the start fraction of the bar
         // width, e.g. 0.5 * 200 = 100.
-        var width = _captureArea.transform.localPosition.x + _capturePercentBegin * _width;
+        var width = _captureAreaStartX + _capturePercentBegin * _width;
         var localPos = new Vector3(width , _captureArea.transform.localPosition.y, _captureArea.transform.localPosition.z);
         _captureArea.transform.localPosition = localPos;
     }

@@ -99,9 +99,9 @@ public class PixelSnap : MonoBehaviour
             float assetsPixelsPerSingleUnit = ppc.assetsPixelsPerUnit;
             float assetsPixelSize = 1 / assetsPixelsPerSingleUnit;
 
-            // For example, 24 camera pixels per unit against a sprite at 16 pixels per unit gives
+            // For example, 24 camera pixels per unit against assets at 16 pixels per unit gives
             // a scale of 1.5, so a half-pixel offset of 0.5 becomes about 0.333 asset pixels.
-            float cameraToAssetsScale = cameraPixelsPerSingleUnit / sprite.pixelsPerUnit;
+            float cameraToAssetsScale = cameraPixelsPerSingleUnit / assetsPixelsPerSingleUnit;
             cameraHalfPixelOffset.x /= cameraToAssetsScale;
             cameraHalfPixelOffset.y /= cameraToAssetsScale;
 

@@ -538,6 +538,10 @@ public class Player : MonoBehaviour
                 InputRight = false;
                 InputUp = false;
                 InputDown = false;
+                InputPressLeft = false;
+                InputPressRight = false;
+                InputPressUp = false;
+                InputPressDown = false;
                 InputPressJump = false;
                 InputPressInteract = false;
                 return;

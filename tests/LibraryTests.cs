@@ -117,13 +117,23 @@ public class LibraryTests
         return material;
     }
 
-    static DrawProbe SnappedSprite(Camera camera, float spritePixelsPerUnit, bool retroSnap = true)
+    /// <summary>
+    /// With no sprite pixels per unit, the object is drawn by a MeshRenderer and has no sprite.
+    /// </summary>
+    static DrawProbe SnappedSprite(Camera camera, float? spritePixelsPerUnit, bool retroSnap = true)
     {
         var sprite = new GameObject("Sprite");
         sprite.transform.position = new Vector3(1.03f, -2.01f, 5);
-        Sprite art = Resources.Load<Sprite>("snap" + spritePixelsPerUnit);
-        art.pixelsPerUnit = spritePixelsPerUnit;
-        sprite.AddComponent<SpriteRenderer>().sprite = art;
+        if (spritePixelsPerUnit == null)
+        {
+            sprite.AddComponent<MeshRenderer>();
+        }
+        else
+        {
+            Sprite art = Resources.Load<Sprite>("snap" + spritePixelsPerUnit);
+            art.pixelsPerUnit = spritePixelsPerUnit.Value;
+            sprite.AddComponent<SpriteRenderer>().sprite = art;
+        }
         sprite.AddComponent<PixelSnap>();
         DrawProbe probe = sprite.AddComponent<DrawProbe>();
         var pixelPerfect = camera.gameObject.AddComponent<PixelPerfectCamera>();
@@ -612,16 +622,20 @@ public class LibraryTests
         Assert.Equal(new Vector3(1.03f, -2.01f, 5), probe.Drawn);
     }
 
-    // An odd pixel count puts the grid half a camera pixel (1/48 unit here) off the centre.
-    [Fact]
-    public void PixelSnap_OddCameraWidth_ShiftsGridByHalfAPixel()
+    // An odd pixel count puts the grid half a camera pixel (1/48 unit here) off the centre, on
+    // the assets' grid whatever the sprite's own pixels per unit, and with no sprite at all.
+    [Theory]
+    [InlineData(16f)]
+    [InlineData(100f)]
+    [InlineData(null)]
+    public void PixelSnap_OddCameraWidth_ShiftsGridByHalfAPixel(float? spritePixelsPerUnit)
     {
         Engine.Reset();
         var camera = new GameObject("Camera").AddComponent<Camera>();
         camera.pixelWidth = 321;
         camera.orthographicSize = 5;
 
-        DrawProbe probe = SnappedSprite(camera, 16);
+        DrawProbe probe = SnappedSprite(camera, spritePixelsPerUnit);
 
         Assert.Equal(1f + 1 / 48f, probe.Drawn.x, 4);
         Assert.Equal(-2f, probe.Drawn.y, 4);

@@ -147,6 +147,24 @@ public class StationTests
         Assert.Equal(caught ? Item.IdType.LizardTail : (Item.IdType?)null, player.HeldItem?.Id);
     }
 
+    // The drawn area spans the capture range, 0.5 to 0.75 of the bar, each time the bar starts.
+    [Fact]
+    public void TheCaptureAreaMarksTheCaptureRangeOfTheBarOnEachStart()
+    {
+        Play.Level();
+        CaptureBar bar = Object.Instantiate(Play.Find<CaptureBar>());
+        Image[] images = bar.GetComponentsInChildren<Image>();
+        images.Single(i => i.name == "Background").rectTransform.sizeDelta = new Vector2(200, 6);
+        Host.RunLine("");
+        RectTransform area = images.Single(i => i.name == "CaptureArea").rectTransform;
+        for (int i = 0; i < 2; i++)
+        {
+            bar.StartTimer(2, null);
+            Assert.Equal(50, area.sizeDelta.x);
+            Assert.Equal(100, area.localPosition.x);
+        }
+    }
+
     [Fact]
     public void TheSpellBookImprovesABatWingThroughFiveArrowsRestartingOnAMistake()
     {
