@@ -96,9 +96,9 @@ public class DeliveryStation : Station
         Bird = null;
     }
 
-    private void Finish(object arst)
+    private void Finish(object bird)
     {
-        var go = arst as GameObject;
+        var go = bird as GameObject;
         Destroy(go);
     }
 

@@ -143,7 +143,7 @@ public class Item : MonoBehaviour
         return Owner == null && !Shelved;
     }
 
-    public bool CanUse(Player Player)
+    public bool CanUse(Player player)
     {
         if (CrowItem)
             return false;
