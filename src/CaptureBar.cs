@@ -122,13 +122,13 @@ public class CaptureBar : MonoBehaviour {
 
         // The area width is the capture span times the bar width, e.g. (0.75 - 0.5) * 100 = 25;
         // the height is fixed at 20.
-        float percent = (_captureEnd - _capturePercentBegin)*_width;
-        _captureArea.rectTransform.sizeDelta = new Vector2(percent, 20);
+        float areaWidth = (_captureEnd - _capturePercentBegin)*_width;
+        _captureArea.rectTransform.sizeDelta = new Vector2(areaWidth, 20);
 
         // This moves the area right from its position at Start by the start fraction of the bar
         // width, e.g. 0.5 * 200 = 100.
-        var width = _captureAreaStartX + _capturePercentBegin * _width;
-        var localPos = new Vector3(width , _captureArea.transform.localPosition.y, _captureArea.transform.localPosition.z);
+        var areaX = _captureAreaStartX + _capturePercentBegin * _width;
+        var localPos = new Vector3(areaX , _captureArea.transform.localPosition.y, _captureArea.transform.localPosition.z);
         _captureArea.transform.localPosition = localPos;
     }
 
