@@ -365,7 +365,7 @@ namespace TorvaLix
         // NOTE: If you override this or any other MonoBehaviour function in a child class, be sure
         // to call the corresponding ConstructComponent() function (for Unity API calls like renderer, etc),
         // or your own ConstructYourComponent() function for any other field initialization you need.
-        protected void ConstructPlatformerMovement()
+        protected void ConstructPlatformerPhysics()
         {
             // The collider's world bounds define the edges the rays start from.
             _collider = this.GetRequiredComponent<Collider2D>();
@@ -373,7 +373,7 @@ namespace TorvaLix
 
         protected virtual void Awake()
         {
-            ConstructPlatformerMovement();
+            ConstructPlatformerPhysics();
         }
         #endregion
     }
